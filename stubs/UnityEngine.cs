@@ -134,6 +134,8 @@ namespace UnityEngine
 
     public static class Screen { public static int sleepTimeout; }
 
+    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+
     public static class Application { public static void Quit() => Engine.quit = true; }
 
     public static class Input { public static bool GetKeyDown(KeyCode key) => Engine.key == key; }
@@ -182,7 +184,7 @@ namespace UnityEngine
             time = 0;
             quit = false;
             AudioListener.volume = Time.timeScale = 1;
-            Screen.sleepTimeout = -2;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             PlayerPrefs.Open(playerPrefsFile);
         }
 

@@ -68,7 +68,7 @@ public class GameTests
 
     [Fact]
     public void CameraIsSixteenByTenAndTheScreenNeverSleeps() =>
-        Assert.Equal((1.6f, -1), (Camera.main.aspect, Screen.sleepTimeout));
+        Assert.Equal((1.6f, SleepTimeout.NeverSleep), (Camera.main.aspect, Screen.sleepTimeout));
 
     [Fact]
     public void SoundItemPlaysItsOwnClip()

@@ -12,7 +12,7 @@ public class CameraAspect : MonoBehaviour
 
         Camera.main.aspect = 1.6f; // 16:10
 
-        Screen.sleepTimeout = -1; // 화면 흐려지기
+        Screen.sleepTimeout = SleepTimeout.NeverSleep; // 화면 흐려지기
 
     }
 
