@@ -108,15 +108,15 @@ public class GameManager : MonoBehaviour
     }
 
 
-    int ConvertToInt(string i)
+    int ConvertToInt(string digit)
     {
         int returnValue = -1;
         try
         {
-            returnValue = int.Parse(i, NumberStyles.HexNumber);
+            returnValue = int.Parse(digit, NumberStyles.HexNumber);
         }
         catch {
-            switch (i)
+            switch (digit)
             {
                 case "G":
                     returnValue = 16;
